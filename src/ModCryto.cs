@@ -1,6 +1,8 @@
 using System;
 using System.Security.Cryptography;
 
+namespace ModeWinsCardNameSpace
+{
 public class ModCryto 
 {
 	public ModCryto()
@@ -173,4 +175,5 @@ public class ModCryto
 		return result;
 	}
 
+}
 }
