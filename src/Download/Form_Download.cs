@@ -396,6 +396,10 @@ namespace Download
             {
                 MessageBox.Show("Error");
             }
+            finally
+            {
+                RunScriptThread = false;
+            }
         }
         private static bool BytesEqual(byte[] a, byte[] b, int length)
         {
