@@ -52,20 +52,13 @@ namespace Download.Tests
         [Fact]
         public void SearchWarnsWithNoReaderAndFailsWithNoPcscService()
         {
-            try
-            {
-                StandIn.Run("unplug");
-                Click("button_Search_Click");
-                Assert.EndsWith(">> warning: Not find any reader!\r\n", Display());
-                StandIn.Run("stop");
-                Click("button_Search_Click");
-                Assert.EndsWith(">> error!!\r\n", Display());
-                Assert.False(OnUi(() => Get<Button>("button_Switch").Enabled));
-            }
-            finally
-            {
-                StandIn.Run("start");
-            }
+            StandIn.Run("unplug");
+            Click("button_Search_Click");
+            Assert.EndsWith(">> warning: Not find any reader!\r\n", Display());
+            StandIn.Run("stop");
+            Click("button_Search_Click");
+            Assert.EndsWith(">> error!!\r\n", Display());
+            Assert.False(OnUi(() => Get<Button>("button_Switch").Enabled));
         }
 
         [Fact]
@@ -124,17 +117,10 @@ namespace Download.Tests
             WaitFor(() => Display().EndsWith(" disconnect success !\r\n"));
             Connect();
             StandIn.Run("unplug");
-            try
-            {
-                Assert.Equal("Error: loss reader " + StandIn.Reader, CloseMessageBox());
-                Assert.EndsWith(StandIn.Reader + " disconnect!\r\n", Display());
-                Assert.True(OnUi(() => Get<Button>("button_Search").Enabled));
-                Assert.False(OnUi(() => Get<Button>("button_Switch").Enabled || Get<Button>("button_Download").Enabled));
-            }
-            finally
-            {
-                StandIn.Run("start");
-            }
+            Assert.Equal("Error: loss reader " + StandIn.Reader, CloseMessageBox());
+            Assert.EndsWith(StandIn.Reader + " disconnect!\r\n", Display());
+            Assert.True(OnUi(() => Get<Button>("button_Search").Enabled));
+            Assert.False(OnUi(() => Get<Button>("button_Switch").Enabled || Get<Button>("button_Download").Enabled));
         }
 
         [Fact]

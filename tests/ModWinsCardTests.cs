@@ -12,14 +12,7 @@ namespace Download.Tests
         {
             string[] readers = null;
             StandIn.Run("stop");
-            try
-            {
-                Assert.NotEqual(0, pcscReader.MGetSCardListReaders(ref readers));
-            }
-            finally
-            {
-                StandIn.Run("start");
-            }
+            Assert.NotEqual(0, pcscReader.MGetSCardListReaders(ref readers));
         }
 
         [Fact]
@@ -46,15 +39,8 @@ namespace Download.Tests
         {
             string[] readers = null;
             StandIn.Run("unplug");
-            try
-            {
-                Assert.Equal(0, pcscReader.MGetSCardListReaders(ref readers));
-                Assert.Empty(readers);
-            }
-            finally
-            {
-                StandIn.Run("start");
-            }
+            Assert.Equal(0, pcscReader.MGetSCardListReaders(ref readers));
+            Assert.Empty(readers);
         }
     }
 }
