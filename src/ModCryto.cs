@@ -139,7 +139,7 @@ public class ModCryto
 			return resultArray;
 		}else{
 			ICryptoTransform decryptor = rDel.CreateDecryptor();
-			byte[] resultArray = decryptor.TransformFinalBlock(inputData, 0, inputData.Length);
+			byte[] resultArray = decryptor.TransformFinalBlock(inputData, 0, inputLen);
 			return resultArray;
 		}
 	}

@@ -37,6 +37,7 @@ namespace Download.Tests
             byte[] cipher = ModCryto.aes_ECB(ModCryto.CRYPT_MODE_ENCRYPT, ModCryto.StringGetBytes(AesPlain), 16, key);
             Assert.Equal(ModCryto.StringGetBytes(AesCipher), cipher);
             Assert.Equal(ModCryto.StringGetBytes(AesPlain), ModCryto.aes_ECB(ModCryto.CRYPT_MODE_DECRYPT, cipher, 16, key));
+            Assert.Equal(ModCryto.StringGetBytes(AesPlain), ModCryto.aes_ECB(ModCryto.CRYPT_MODE_DECRYPT, ModCryto.StringGetBytes(AesCipher + AesCipher), 16, key));
         }
     }
 }
