@@ -99,13 +99,25 @@ namespace Download.Tests
         }
 
         [Fact]
-        public void DownloadEndsInErrorForAWrongChecksumOrAnUnreadableFile()
+        public void DownloadEndsInErrorForAWrongChecksumAnUnreadableFileOrAFailedTransfer()
         {
             Connect();
             Download(WriteHex(Record(0x07F0, 0x00, firstRecord), Record(0x0800, 0x00, secondRecord).Substring(0, 41) + "00\r\n"));
             Assert.Equal("Error", CloseMessageBox());
+            WaitFor(() => OnUi(() => Get<Button>("button_Switch").Enabled && Get<Button>("button_Download").Enabled));
             Download(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".hex"));
             Assert.Equal("Error", CloseMessageBox());
+            WaitFor(() => OnUi(() => Get<Button>("button_Switch").Enabled && Get<Button>("button_Download").Enabled));
+            OnUi(() => Get<Label>("label_State").TextChanged += (sender, e) =>
+            {
+                if (((Label)sender).Text == "Erase......")
+                {
+                    StandIn.Run("unplug");
+                }
+            });
+            Download(WriteHex(Record(0x07F0, 0x00, firstRecord)));
+            Assert.Equal("Error", CloseMessageBox());
+            Assert.Equal("Error: loss reader " + StandIn.Reader, CloseMessageBox());
         }
 
         [Fact]

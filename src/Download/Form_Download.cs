@@ -398,6 +398,16 @@ namespace Download
             }
             finally
             {
+                if (IsConnect)
+                {
+                    UiAccess(true, UiInvokeID.SwitchState);
+                    UiAccess(true, UiInvokeID.LockPathState);
+                    if (checkBox_LockPath.Checked == false)
+                    {
+                        UiAccess(true, UiInvokeID.LoadFileState);
+                    }
+                    UiAccess(true, UiInvokeID.DownLoadState);
+                }
                 RunScriptThread = false;
             }
         }
@@ -505,7 +515,7 @@ namespace Download
             UInt32 cmdLength;
             UInt32 rspLenth = 0;
             int retval = 0;
-            state = 0;
+            state = 0xFF;
             rspData = null;
             rspdataLen = 0;
 
