@@ -89,13 +89,13 @@ namespace Download.Tests
         public void DownloadProgramsTheHexFileIntoTheReader()
         {
             Connect();
-            Download(WriteHex(Record(0x0000, 0x04, 0x08, 0x00), Record(0x07F0, 0x00, firstRecord), Record(0x0800, 0x00, secondRecord)));
+            Download(WriteHex(Record(0x0000, 0x04, 0x08, 0x00), Record(0x07F0, 0x00, firstRecord), Record(0x0800, 0x00, secondRecord), Record(0x0810, 0x00, firstRecord.Take(8).ToArray())));
             Assert.Equal("Download Success!!!", CloseMessageBox());
             WaitFor(() => Display().EndsWith(StandIn.Reader + " disconnect success !\r\n"));
             Assert.Contains(">> Auth success\r\n", Display());
             Assert.Equal("Stand-in Bootloader 1.0", OnUi(() => Get<Label>("label_VersionValue").Text));
             byte[] flash = File.ReadAllBytes(Path.Combine(StandIn.Stubs, "run", "flash.bin"));
-            Assert.Equal(firstRecord.Concat(secondRecord), flash.Skip(0x07F0).Take(32));
+            Assert.Equal(firstRecord.Concat(secondRecord).Concat(firstRecord.Take(8)), flash.Skip(0x07F0).Take(40));
         }
 
         [Fact]
