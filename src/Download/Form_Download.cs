@@ -153,7 +153,7 @@ namespace Download
                         }
                         else
                         {
-                            UiAccess("loss reader", UiInvokeID.MsgClear);
+                            UiAccess("loss reader", UiInvokeID.MsgDisplay);
                         }
                     }
                 }
@@ -206,9 +206,9 @@ namespace Download
                         }
 
                         linear_address += size;
-                        if (linear_address > max_address)
+                        if (linear_address > max_address + 1)
                         {
-                            max_address = linear_address;
+                            max_address = linear_address - 1;
                         }
                     }
                     index = index + size * 2 + 1 + 10 + 2;
