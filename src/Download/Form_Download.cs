@@ -330,7 +330,6 @@ namespace Download
 
                     string count_temp = str.Substring(index + 1, 2);
                     byte size = byte.Parse(count_temp, NumberStyles.HexNumber);
-                    string recordType_temp = str.Substring(index + 1 + 6, 2);
                     string sLine_temp = str.Substring(index, size * 2 + 1 + 10 + 2);
                     string sLine = sLine_temp.Substring(1, sLine_temp.Length - 2 - 1);
                     
