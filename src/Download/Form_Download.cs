@@ -268,7 +268,7 @@ namespace Download
                 }
 
                 byte[] aesKey = System.Text.Encoding.Default.GetBytes(keyAuth);
-                byte[] encB = ModeWinsCardNameSpace.ModCryto.aes_ECB(1, pucRecvBuffer, 16, aesKey);
+                byte[] encB = ModCryto.aes_ECB(ModCryto.CRYPT_MODE_DECRYPT, pucRecvBuffer, 16, aesKey);
                 if (!BytesEqual(randA, encB, randA.Length))
                 {
                     MessageBox.Show("Error");
@@ -276,7 +276,7 @@ namespace Download
                 }
                 byte[] sndData = new byte[16];
                 System.Array.Copy(pucRecvBuffer, 16, sndData, 0, 16);
-                byte[] rA = ModeWinsCardNameSpace.ModCryto.aes_ECB(0, sndData, 16, aesKey);
+                byte[] rA = ModCryto.aes_ECB(ModCryto.CRYPT_MODE_ENCRYPT, sndData, 16, aesKey);
                 pcscTransfer(cmd_authTool, rA, (UInt16)rA.Length, out status, out pucRecvBuffer, out rxLen);
                 if (status != 0)
                 {
@@ -333,7 +333,7 @@ namespace Download
                     string sLine_temp = str.Substring(index, size * 2 + 1 + 10 + 2);
                     string sLine = sLine_temp.Substring(1, sLine_temp.Length - 2 - 1);
                     
-                    byte[] lineBytes = ModeWinsCardNameSpace.ModCryto.StringGetBytes(sLine);
+                    byte[] lineBytes = ModCryto.StringGetBytes(sLine);
 
 
                     byte[] cmdData = new byte[lineBytes.Length + 0x02 + 1];
