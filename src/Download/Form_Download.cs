@@ -162,7 +162,7 @@ namespace Download
             {
             }
         }
-        private void scriptThreadFun(object patch)
+        private void scriptThreadFun(object path)
         {
             byte[] pucRecvBuffer = new byte[2048];
             UInt16 cmdLen = 0, rxLen = 0;
@@ -175,8 +175,7 @@ namespace Download
             try
             {
                 //1 open the file
-                string path = (string)patch;
-                string str = File.ReadAllText(path);
+                string str = File.ReadAllText((string)path);
                 //2 analysis the file size
                 for (int index = 0; index < str.Length;)
                 {
@@ -235,10 +234,7 @@ namespace Download
                     return;
                 }
 
-                System.Text.ASCIIEncoding asc = new System.Text.ASCIIEncoding();
-                char[] cmdChar = asc.GetChars(pucRecvBuffer);
-                String result = new String(cmdChar);
-                UiAccess(result, UiInvokeID.BootloaderVersionValue);
+                UiAccess(Encoding.ASCII.GetString(pucRecvBuffer), UiInvokeID.BootloaderVersionValue);
 
 
                 //3 get reader id
@@ -429,7 +425,7 @@ namespace Download
             switch (msgNum)
             {
                 case UiInvokeID.MsgDisplay:
-                    richTextBox_Display.AppendText(">> " + ((String)inData).ToString() + "\r\n");
+                    richTextBox_Display.AppendText(">> " + (String)inData + "\r\n");
                     richTextBox_Display.ScrollToCaret();
                     break;
                 case UiInvokeID.MsgClear:
@@ -540,13 +536,11 @@ namespace Download
                 rspdataLen = pucRecvBuffer[2];
                 rspdataLen = (UInt16)(rspdataLen << 8);
                 rspdataLen = (UInt16)(rspdataLen | pucRecvBuffer[1]);
-                rspData = pucRecvBuffer;
-                byte[] rspDataTemp = new byte[rspdataLen];
+                rspData = new byte[rspdataLen];
                 for (int i = 0; i < rspdataLen; i++)
                 {
-                    rspDataTemp[i] = pucRecvBuffer[i + 3];
+                    rspData[i] = pucRecvBuffer[i + 3];
                 }
-                rspData = rspDataTemp;
                 return true;
             }
             else
@@ -563,7 +557,6 @@ namespace Download
             openLoadFileDialog.RestoreDirectory = true;
             if (openLoadFileDialog.ShowDialog() == DialogResult.OK)
             {
-                FileInfo fileToWrite = new FileInfo(openLoadFileDialog.FileName);
                 UiAccess(openLoadFileDialog.FileName, UiInvokeID.FilePathValue);
             }
         }
@@ -652,8 +645,7 @@ namespace Download
                         UiAccess(true, UiInvokeID.DownLoadState);
                     }
                     IsConnect = true;
-                    ParameterizedThreadStart parstd = new ParameterizedThreadStart(serchThreadFun);
-                    SearchReaderThread = new Thread(parstd);
+                    SearchReaderThread = new Thread(serchThreadFun);
                     runSerchThread = true;
                     SearchReaderThread.Start(readerName);
                     UiAccess(true, UiInvokeID.DownLoadState);
@@ -689,8 +681,7 @@ namespace Download
             }
             UiAccess(false, UiInvokeID.LockPathState);
             UiAccess(false, UiInvokeID.DownLoadState);
-            ParameterizedThreadStart parstd = new ParameterizedThreadStart(scriptThreadFun);
-            scriptThread = new Thread(parstd);
+            scriptThread = new Thread(scriptThreadFun);
             RunScriptThread = true;
             scriptThread.Start(openLoadFileDialog.FileName);
         }
