@@ -34,7 +34,7 @@ public class ModCryto
 	public static string desDecrypt(string toDecrypt, string key, string iv)
 	{
 		byte[] keyArray = StringGetBytes(key);
-		byte[] toEncryptArray = StringGetBytes(toDecrypt);
+		byte[] toDecryptArray = StringGetBytes(toDecrypt);
 		byte[] ivArray = StringGetBytes(iv);
 
 		DESCryptoServiceProvider tDes = new DESCryptoServiceProvider();
@@ -44,7 +44,7 @@ public class ModCryto
 		tDes.Padding = PaddingMode.None;
 
 		ICryptoTransform cTransform = tDes.CreateDecryptor();
-		byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+		byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 
 		return System.BitConverter.ToString(resultArray).Replace("-", "");
 	}
@@ -52,7 +52,7 @@ public class ModCryto
 	public static string des_ECB(int mode, string inputData, string key, string iv)
 	{
 		byte[] keyArray = StringGetBytes(key);
-		byte[] toEncryptArray = StringGetBytes(inputData);
+		byte[] inputArray = StringGetBytes(inputData);
 		byte[] ivArray = StringGetBytes(iv);
 
 		DESCryptoServiceProvider tDes = new DESCryptoServiceProvider();
@@ -63,11 +63,11 @@ public class ModCryto
 
 		if (mode == CRYPT_MODE_ENCRYPT){
 			ICryptoTransform encryptor = tDes.CreateEncryptor();
-			byte[] resultArray = encryptor.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+			byte[] resultArray = encryptor.TransformFinalBlock(inputArray, 0, inputArray.Length);
 			return System.BitConverter.ToString(resultArray).Replace("-", "");
 		}else{
 			ICryptoTransform decryptor = tDes.CreateDecryptor();
-			byte[] resultArray = decryptor.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+			byte[] resultArray = decryptor.TransformFinalBlock(inputArray, 0, inputArray.Length);
 			return System.BitConverter.ToString(resultArray).Replace("-", "");
 		}
 	}
@@ -91,7 +91,7 @@ public class ModCryto
 	public static string aesDecrypt(string toDecrypt, string key)
 	{
 		byte[] keyArray = StringGetBytes(key);
-		byte[] toEncryptArray = StringGetBytes(toDecrypt);
+		byte[] toDecryptArray = StringGetBytes(toDecrypt);
 
 		RijndaelManaged rDel = new RijndaelManaged();
 		rDel.Key = keyArray;
@@ -99,7 +99,7 @@ public class ModCryto
 		rDel.Padding = PaddingMode.Zeros;
 
 		ICryptoTransform cTransform = rDel.CreateDecryptor();
-		byte[] resultArray = cTransform.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+		byte[] resultArray = cTransform.TransformFinalBlock(toDecryptArray, 0, toDecryptArray.Length);
 
 		return System.BitConverter.ToString(resultArray).Replace("-", "");
 	}
@@ -107,7 +107,7 @@ public class ModCryto
 	public static string aes_ECB(int mode, string inputData, string key)
 	{
 		byte[] keyArray = StringGetBytes(key);
-		byte[] toEncryptArray = StringGetBytes(inputData);
+		byte[] inputArray = StringGetBytes(inputData);
 
 		RijndaelManaged rDel = new RijndaelManaged();
 		rDel.Key = keyArray;
@@ -116,11 +116,11 @@ public class ModCryto
 
 		if (mode == CRYPT_MODE_ENCRYPT){
 			ICryptoTransform encryptor = rDel.CreateEncryptor();
-			byte[] resultArray = encryptor.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+			byte[] resultArray = encryptor.TransformFinalBlock(inputArray, 0, inputArray.Length);
 			return System.BitConverter.ToString(resultArray).Replace("-", "");
 		}else{
 			ICryptoTransform decryptor = rDel.CreateDecryptor();
-			byte[] resultArray = decryptor.TransformFinalBlock(toEncryptArray, 0, toEncryptArray.Length);
+			byte[] resultArray = decryptor.TransformFinalBlock(inputArray, 0, inputArray.Length);
 			return System.BitConverter.ToString(resultArray).Replace("-", "");
 		}
 	}
